@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using QUALEDOR.Utility;
-using QUALEDOR.View.Dialog;
 using System;
 using System.Collections.Generic;
 using System.Windows;
