@@ -63,6 +63,7 @@ namespace QUALEDOR
         /// </summary>
         public static bool WriteLog(string strMessage)
         {
+            FileStream fs = null;
             try
             {
                 string filename = Utility.Constant.filename;
@@ -70,7 +71,7 @@ namespace QUALEDOR
                 DirectoryInfo dirLog = System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "\\Logs");
 
                 // Append mode creates the file if absent and writes after any existing text.
-                FileStream fs = new FileStream(string.Format("{0}\\{1}", dirLog, filename),
+                fs = new FileStream(string.Format("{0}\\{1}", dirLog, filename),
                                 System.IO.FileMode.Append, System.IO.FileAccess.Write);
 
                 StreamWriter m_streamWriter = new StreamWriter(fs);
@@ -85,7 +86,9 @@ namespace QUALEDOR
             }
             catch (Exception)
             {
-                // Any error, including an unwritable folder, reports false rather than throwing.
+                // Any error, including an unwritable folder, reports false rather than throwing;
+                // a file that was opened is closed first.
+                fs?.Close();
                 return false;
             }
         }

@@ -152,7 +152,7 @@ namespace QUALEDOR
                 {
                     ExceptionHandler.WriteLog(string.Format(" Event BtnReset_Click() In MainWindow: {0} @ {1}", exception.StackTrace, DateTime.Now));
                     MessageBox.Show("Unable to reset chip", "ERROR", MessageBoxButton.OK, MessageBoxImage.Hand);
-                    Utility.Utility.StatusUpdate(((MainViewModel)DataContext), "Reset Failed: Unable to reset chip", false);
+                    Utility.Utility.StatusUpdate((MainViewModel)Application.Current.Dispatcher.Invoke(() => DataContext), "Reset Failed: Unable to reset chip", false);
                 }
                 Application.Current.Dispatcher.Invoke(() =>
                 {
@@ -255,6 +255,7 @@ namespace QUALEDOR
                             // Each missing selection appends its name followed by " ,". For
                             // example, missing COM Port and Board gives "Please select COM Port
                             // ,Board ,".
+                            mainViewModel = (MainViewModel)DataContext;
                             mainViewModel.LoaderVisibility = Visibility.Visible;
                             bool parameterscheck = true;
                             string paramererngmessage = "Please select ";
@@ -434,7 +435,7 @@ namespace QUALEDOR
                         mainViewModel.LoaderVisibility = Visibility.Collapsed;
                     });
                     IsCardConnected = false;
-                    Utility.Utility.StatusUpdate(((MainViewModel)DataContext), "Connect Failed: Timeout", false);
+                    Utility.Utility.StatusUpdate((MainViewModel)Application.Current.Dispatcher.Invoke(() => DataContext), "Connect Failed: Timeout", false);
                     MessageBox.Show("Unable to Connect with EVK", "Error!", MessageBoxButton.OK, MessageBoxImage.Hand);
                     ExceptionHandler.WriteLog(string.Format(" Method ApplyClick() In UartViewModel: {0} @ {1}", exception.StackTrace, DateTime.Now));
                 }
@@ -548,10 +549,10 @@ namespace QUALEDOR
                 Application.Current.Dispatcher.Invoke(() =>
                 {
 
-                        // Cleanup is considered only when the chosen port name is still listed or
-                        // the card is already flagged disconnected. It then runs only when the
+                        // Cleanup is considered only when the chosen port name is no longer listed
+                        // or the card is already flagged disconnected. It then runs only when the
                         // port is closed or the card is not connected.
-                        if (ports.Contains(comport.Text.ToString()) || IsCardConnected == false)
+                        if (!ports.Contains(comport.Text.ToString()) || IsCardConnected == false)
 
                     {
                         if (UartSerial._serialPort.IsOpen==false || IsCardConnected==false)
@@ -995,10 +996,12 @@ namespace QUALEDOR
 
         //Method to Update LCD
 
+        private string lcdValue;
         public void update_lcd(string Value)
         {
-            // The previous update thread is aborted before a new one starts, so only the most
-            // recent call to update_lcd should start a display update.
+            // The previous update thread is aborted before a new one starts, and an update that
+            // runs after a newer call to update_lcd is skipped, so the most recent value stays.
+            lcdValue = Value;
             stoprunningthread();
             thr2 = new Thread(new ThreadStart(() => updatelcd(Value)));
             thr2.Start();
@@ -1016,6 +1019,8 @@ namespace QUALEDOR
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
+                    if (value != lcdValue)
+                        return;
                     if (IsDisplayEnabled)
                     {
                         Lcd.SelectedFillBrush = (Brush)converter.ConvertFromString("#ff0000");

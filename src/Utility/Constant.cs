@@ -12,7 +12,7 @@ namespace QUALEDOR.Utility
         /// </summary>
         public const string CommandHeader = "*#*";
         /// <summary>
-        /// Incoming data is read up to this footer, so each DataReceived call handles exactly one
+        /// Incoming data is read up to this footer, so each read in DataReceived takes exactly one
         /// frame.
         /// </summary>
         public const string CommandFooter = "^&@";

@@ -171,10 +171,13 @@ namespace QUALEDOR.Utility
                         interruptresponse = string.Empty;
                     }
                 }
+                // One event can stand for several frames that arrived together; each is read.
+                if (_serialPort.BytesToRead > 0)
+                    _serialPort_DataReceived(sender, e);
             }
             catch (Exception ex)
             {
-
+                ExceptionHandler.WriteLog(string.Format(" Method _serialPort_DataReceived() In UartSerial: {0} @ {1}", ex.StackTrace, DateTime.Now));
             }
         }
 
@@ -212,7 +215,7 @@ namespace QUALEDOR.Utility
                             if (arr.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
                             {
                                 ExceptionHandler.WriteLog("Interrupt Response: " + arr);
-                                interruptresponse = string.Empty;
+                                Interlocked.CompareExchange(ref interruptresponse, string.Empty, getString);
                                 return Utility.ParseResponseForSetting(arr, Constant.Command.Interrupt_Led);
                             }
                         }
@@ -225,7 +228,7 @@ namespace QUALEDOR.Utility
                             if (arr.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
                             {
                                 ExceptionHandler.WriteLog("Interrupt Response: " + arr);
-                                interruptresponse = string.Empty;
+                                Interlocked.CompareExchange(ref interruptresponse, string.Empty, getString);
                                 return Utility.ParseResponseForSetting(arr, Constant.Command.Interrupt_Led);
                             }
                         }
@@ -243,6 +246,8 @@ namespace QUALEDOR.Utility
         {
             try
             {
+                // A reply left from an earlier command must not answer this one.
+                response = string.Empty;
                 if (!_serialPort.IsOpen)
                     _serialPort.Open();
                 _serialPort.Write(command);
@@ -252,7 +257,9 @@ namespace QUALEDOR.Utility
                 ExceptionHandler.WriteLog("Command: " + command + " Date: " + DateTime.Now.ToString());
             }
             catch (Exception ex)
-            { }
+            {
+                ExceptionHandler.WriteLog(string.Format(" Method SendCommand() In UartSerial: {0} @ {1}", ex.StackTrace, DateTime.Now));
+            }
         }
 
 

@@ -1,3 +1,4 @@
+using System.Reflection;
 using QUALEDOR.Utility;
 using Xunit;
 
@@ -47,6 +48,20 @@ namespace QUALEDOR.Tests
 
             Constant.EvkSelected = "IMX8MMini";
             Assert.Equal("1 2.0 1", Utility.Utility.ParseResponseForSetting("*$*pca8561ahn settings_details 1 2.0 1", Constant.Command.Settings_Details));
+        }
+
+        [Fact]
+        public void GetResponse_SecondCommandWaitsForItsOwnReply()
+        {
+            Constant.EvkSelected = "IMX8MMini";
+            string firstReply = "*$*pca8561ahn read 1 0x01=0x15:1";
+            // The receive thread stores the reply to the first read.
+            typeof(UartSerial).GetField("response", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, firstReply);
+            Assert.Contains("0x01=0x15:1", UartSerial.GetResponse(1, Constant.Command.Read));
+
+            // The same read again, which the board does not answer (no port is open here).
+            UartSerial.SendCommand(Utility.Utility.FormatCommand("0x01", Constant.Command.Read));
+            Assert.Equal(string.Empty, UartSerial.GetResponse(1, Constant.Command.Read));
         }
 
         [Fact]

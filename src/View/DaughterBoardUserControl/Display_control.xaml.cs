@@ -136,8 +136,8 @@ namespace QUALEDOR.View.DaughterBoardUserControl
         {
             string command = string.Empty;
             MainViewModel viewmodel = null;
-            // The serial exchange and the control reads are marshalled to the UI thread, because
-            // ReadData reads controls and RenderData sets them.
+            // The control reads and the rendering are marshalled to the UI thread, because ReadData
+            // reads controls and RenderData sets them; the serial wait runs on the worker thread.
             Task.Run(() =>
             {
                 Application.Current.Dispatcher.Invoke(() =>
@@ -147,11 +147,11 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                 });
                 try
                 {
+                    command = Application.Current.Dispatcher.Invoke(() => ReadData());
+                    UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
+                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        command = ReadData();
-                        UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
-                        var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                         if (string.IsNullOrEmpty(response))
                         {
                             Utility.Utility.StatusUpdate(viewmodel, "Write Failed", false);
@@ -343,7 +343,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                                 // Key is in Hz, so 1000 / Key is the blink period in milliseconds,
                                 // and half of it is passed on as the on or off time. For example,
                                 // Key "2" gives 500 ms, and 250 ms is passed.
-                                double freq = 1000 / double.Parse(selecteditem.Key.ToString());
+                                double freq = 1000 / double.Parse(selecteditem.Key.ToString(), System.Globalization.CultureInfo.InvariantCulture);
                                 win.BlinkingLED(freq / 2);
                             }
                             else
@@ -442,12 +442,12 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                 });
                 try
                 {
+                    // Address 0x00 takes this fixed pattern as the software reset command.
+                    command = "0x00=" + Utility.Utility.BinToHex("00101100");
+                    UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
+                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        // Address 0x00 takes this fixed pattern as the software reset command.
-                        command = "0x00=" + Utility.Utility.BinToHex("00101100");
-                        UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
-                        var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                         if (string.IsNullOrEmpty(response))
                         {
                             Utility.Utility.StatusUpdate(viewmodel, "Software Reset Failed", false);

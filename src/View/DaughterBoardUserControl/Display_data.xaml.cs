@@ -56,18 +56,19 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                 });
                 try
                 {
+                    // The controls are read on the UI thread; the serial wait runs on this one.
+                    var rows = Application.Current.Dispatcher.Invoke(() => new List<SQLliteCommands.Display>
+                    {
+                        (SQLliteCommands.Display)cmb_display1.SelectedItem,
+                        (SQLliteCommands.Display)cmb_display2.SelectedItem,
+                        (SQLliteCommands.Display)cmb_display3.SelectedItem,
+                        (SQLliteCommands.Display)cmb_display4.SelectedItem
+                    });
+                    bool[] accents = Application.Current.Dispatcher.Invoke(() => new[] { chk_accent1.IsChecked == true, chk_accent2.IsChecked == true, chk_accent3.IsChecked == true, chk_accent4.IsChecked == true });
+                    UartSerial.SendCommand(Utility.Utility.FormatCommand(ReadData(rows, accents), Constant.Command.Write));
+                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        var rows = new List<SQLliteCommands.Display>
-                        {
-                            (SQLliteCommands.Display)cmb_display1.SelectedItem,
-                            (SQLliteCommands.Display)cmb_display2.SelectedItem,
-                            (SQLliteCommands.Display)cmb_display3.SelectedItem,
-                            (SQLliteCommands.Display)cmb_display4.SelectedItem
-                        };
-                        bool[] accents = { chk_accent1.IsChecked == true, chk_accent2.IsChecked == true, chk_accent3.IsChecked == true, chk_accent4.IsChecked == true };
-                        UartSerial.SendCommand(Utility.Utility.FormatCommand(ReadData(rows, accents), Constant.Command.Write));
-                        var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
                         if (string.IsNullOrEmpty(response))
                         {
                             Utility.Utility.StatusUpdate(viewmodel, "Write Failed", false);
