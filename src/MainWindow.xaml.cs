@@ -297,7 +297,7 @@ namespace QUALEDOR
                                         // such as "<evk> 0x38".
                                         UartSerial.SendCommand(Utility.Utility.FormatCommand(Evk.SelectedValue.ToString().ToLower() + " " + lblslaveadd.Content?.ToString(), Constant.Command.Settings_Details));
 
-                                        string response = Utility.Utility.ParseResponseForSetting(UartSerial.GetResponse(15, Constant.Command.Settings_Details,false), Constant.Command.Settings_Details);
+                                        string response = Utility.Utility.ParseResponseForSetting(UartSerial.GetResponse(Constant.Timeout, Constant.Command.Settings_Details,false), Constant.Command.Settings_Details);
 
                                         mainViewModel = (MainViewModel)DataContext;
                                         mainViewModel.LoaderVisibility = Visibility.Visible;
@@ -460,7 +460,7 @@ namespace QUALEDOR
                 UartSerial.SendCommand(Utility.Utility.FormatCommand(commandstring, Constant.Command.Write));
                 // The reply is read only to take it off the serial line. Its content is not
                 // checked.
-                string response = UartSerial.GetResponse(15, Constant.Command.Write, false);
+                string response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Write, false);
             }
             catch (Exception)
             {
@@ -822,7 +822,7 @@ namespace QUALEDOR
                 try
                 {
                     UartSerial.SendCommand(Utility.Utility.FormatCommand("", Constant.Command.Get_System_Settings));
-                    string response = UartSerial.GetResponse(15, Constant.Command.Get_System_Settings, false);
+                    string response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Get_System_Settings, false);
                     if (string.IsNullOrEmpty(response))
                     {
                         Utility.Utility.StatusUpdate(((MainViewModel)DataContext), "Get System Settings: Timeout", false);
@@ -1250,7 +1250,7 @@ namespace QUALEDOR
                         // board is switched to the address the A1/A0 combos currently select.
                         commandstring = lblslaveadd.Content.ToString();
                         UartSerial.SendCommand(Utility.Utility.FormatCommand(commandstring, Constant.Command.Set_System_Settings));
-                        response = UartSerial.GetResponse(15, Constant.Command.Set_System_Settings, false);
+                        response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Set_System_Settings, false);
                      });
 
                     if (string.IsNullOrEmpty(response))

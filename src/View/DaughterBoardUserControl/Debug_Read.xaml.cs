@@ -42,7 +42,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                     // Every register of the chip that can be read.
                     string command = "0x01 0x02 0x03 0x04 0x05 0x06 0x07 0x08 0x09 0x0A 0x0B 0x0C 0x0D 0x0E 0x0F";
                     UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Read));
-                    var response = UartSerial.GetResponse(15, Constant.Command.Read, false);
+                    var response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Read, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (string.IsNullOrEmpty(response))

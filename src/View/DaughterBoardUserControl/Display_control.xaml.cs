@@ -149,7 +149,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                 {
                     command = Application.Current.Dispatcher.Invoke(() => ReadData());
                     UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
-                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
+                    var response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (string.IsNullOrEmpty(response))
@@ -388,7 +388,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                     // addresses written exactly as "0x01", "0x02" and "0x03".
                     command = "0x01 0x02 0x03";
                     UartSerial.SendCommand(Utility.Utility.FormatCommand(command.Trim(), Constant.Command.Read));
-                    var response = UartSerial.GetResponse(15, Constant.Command.Read, false);
+                    var response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Read, false);
                     // The wait for the response runs on the worker thread. Only the parsing and
                     // the control updates are sent to the UI thread.
                     Application.Current.Dispatcher.Invoke(() =>
@@ -445,7 +445,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                     // Address 0x00 takes this fixed pattern as the software reset command.
                     command = "0x00=" + Utility.Utility.BinToHex("00101100");
                     UartSerial.SendCommand(Utility.Utility.FormatCommand(command, Constant.Command.Write));
-                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
+                    var response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (string.IsNullOrEmpty(response))

@@ -66,7 +66,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                     });
                     bool[] accents = Application.Current.Dispatcher.Invoke(() => new[] { chk_accent1.IsChecked == true, chk_accent2.IsChecked == true, chk_accent3.IsChecked == true, chk_accent4.IsChecked == true });
                     UartSerial.SendCommand(Utility.Utility.FormatCommand(ReadData(rows, accents), Constant.Command.Write));
-                    var response = UartSerial.GetResponse(15, Constant.Command.Write, false);
+                    var response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Write, false);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (string.IsNullOrEmpty(response))
