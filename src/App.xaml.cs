@@ -14,12 +14,9 @@ namespace QUALEDOR
     {
         public static string OutputAsBinary(int input)
         {
-            string hexConverted = input.ToString("X2");
             // Pads to at least eight bits, so 5 gives "00000101"; values above 255 or negative
             // values come out longer.
-            string binaryConverted = Convert.ToString(input, 2).PadLeft(8, '0');
-
-            return binaryConverted; // <-- Output
+            return Convert.ToString(input, 2).PadLeft(8, '0');
         }
 
         private void Application_Startup(object sender, StartupEventArgs e)

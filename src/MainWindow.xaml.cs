@@ -552,7 +552,7 @@ namespace QUALEDOR
                         // Cleanup is considered only when the chosen port name is no longer listed
                         // or the card is already flagged disconnected. It then runs only when the
                         // port is closed or the card is not connected.
-                        if (!ports.Contains(comport.Text.ToString()) || IsCardConnected == false)
+                        if (!ports.Contains(comport.Text) || IsCardConnected == false)
 
                     {
                         if (UartSerial._serialPort.IsOpen==false || IsCardConnected==false)
@@ -623,12 +623,9 @@ namespace QUALEDOR
                             {
 
                                 var streams = SerialPort.GetPortNames();
-                                var noname = new string[] { "Not Selected" };
-                                var list1 = noname.ToList();
-                                var list2 = streams.ToList();
-                                if (list2.Count == 0)
+                                if (streams.Length == 0)
                                 {
-                                    comport.ItemsSource = list1;
+                                    comport.ItemsSource = new List<string> { "Not Selected" };
                                     comport.SelectedIndex = 0;
                                 }
                                 else
@@ -905,14 +902,11 @@ namespace QUALEDOR
                     {
 
                         var streams = SerialPort.GetPortNames();
-                        var noname = new string[] { "Not Selected" };
-                        var list1 = noname.ToList();
-                        var list2 = streams.ToList();
                         // When no serial port exists, a single "Not Selected" item is shown
                         // instead of an empty list.
-                        if (list2.Count == 0)
+                        if (streams.Length == 0)
                         {
-                            comport.ItemsSource = list1;
+                            comport.ItemsSource = new List<string> { "Not Selected" };
                             comport.SelectedIndex = 0;
                         }
                         else
@@ -1179,12 +1173,9 @@ namespace QUALEDOR
                 // unchanged.
                 comport.ItemsSource = null;
                 var streams = SerialPort.GetPortNames();
-                var noname = new string[] { "Not Selected" };
-                var list1 = noname.ToList();
-                var list2 = streams.ToList();
-                if (list2.Count == 0)
+                if (streams.Length == 0)
                 {
-                    comport.ItemsSource =  list1;
+                    comport.ItemsSource = new List<string> { "Not Selected" };
                     comport.SelectedIndex = 0;
                 }
                 else
@@ -1245,10 +1236,9 @@ namespace QUALEDOR
                     {
                         mainViewModel = (MainViewModel)DataContext;
                         mainViewModel.LoaderVisibility = Visibility.Visible;
-                        string commandstring = string.Empty;
                         // The Set command sends only the slave address shown in the label, so the
                         // board is switched to the address the A1/A0 combos currently select.
-                        commandstring = lblslaveadd.Content.ToString();
+                        string commandstring = lblslaveadd.Content.ToString();
                         UartSerial.SendCommand(Utility.Utility.FormatCommand(commandstring, Constant.Command.Set_System_Settings));
                         response = UartSerial.GetResponse(Constant.Timeout, Constant.Command.Set_System_Settings, false);
                      });

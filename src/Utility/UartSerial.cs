@@ -71,10 +71,9 @@ namespace QUALEDOR.Utility
                             var arrayResp = getString.Split(new string[] { "*$*" }, StringSplitOptions.RemoveEmptyEntries);
                             foreach (var arr in arrayResp)
                             {
-                                var finalResp = arr.Replace("*$*", "");
-                                if (finalResp.Contains(command.ToString().ToLower()))
+                                if (arr.Contains(command.ToString().ToLower()))
                                 {
-                                    return finalResp;
+                                    return arr;
                                 }
                                 else if (command == Constant.Command.Settings_Details && arr.Trim().Length == 11 && !string.IsNullOrEmpty(arr))
                                 {

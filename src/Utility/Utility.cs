@@ -69,7 +69,7 @@ where T : DependencyObject
                     {
                         Address = str.Split('=')[0],
                         Value = str.Split('=')[1].Split(':')[0],
-                        Status = (str.Split('=')[1].Split(':')[1] == "1") ? true : false
+                        Status = str.Split('=')[1].Split(':')[1] == "1"
                     };
                     respformatlist.Add(respFormat);
                 }
@@ -105,11 +105,8 @@ where T : DependencyObject
         {
             try
             {
-                // The hex digits are already formatted, so the second Format only adds the "0x"
-                // prefix; for example "00011111" becomes "0x1F".
-                string hex = (Convert.ToInt32(((strBinary).ToString()), 2)).ToString("X2").PadLeft(2, '0');
-                hex = string.Format("0x{0:X2}", hex);
-                return hex;
+                // For example "00011111" becomes "0x1F".
+                return string.Format("0x{0:X2}", Convert.ToInt32(strBinary, 2));
             }
             catch (Exception ex)
             {

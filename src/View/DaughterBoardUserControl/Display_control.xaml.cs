@@ -219,8 +219,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
         /// </summary>
         private string command_address1()
         {
-            string command = string.Empty;
-            command = "000"; //RESETED FOR ADDRESS 0X01
+            string command = "000"; //RESETED FOR ADDRESS 0X01
             // The index is 0 to 7, which fills exactly 3 bits, so the combo box order must match
             // the chip's encoding.
             command += Convert.ToString(cmb_ffs.SelectedIndex, 2).PadLeft(3, '0');
@@ -236,8 +235,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
         /// </summary>
         private string command_address2()
         {
-            string command = string.Empty;
-            command = "000";//RESETED FOR ADDRESS 0X02
+            string command = "000";//RESETED FOR ADDRESS 0X02
             command += (rdn_pds.IsChecked == true ? "0" : "1");
             command += "00";
             command += (rdn_bms.IsChecked == true ? "0" : "1");
@@ -251,8 +249,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
         /// </summary>
         private string command_address3()
         {
-            string command = string.Empty;
-            command = "00000"; //RESETED FOR ADDRESS 0X03
+            string command = "00000"; //RESETED FOR ADDRESS 0X03
             // The selected index itself is written. This is why every blink list must hold exactly
             // four entries in chip order, with entry 0 meaning blinking off.
             command += Convert.ToString(cmb_blink.SelectedIndex, 2).PadLeft(2, '0');
@@ -279,7 +276,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                         // example, "00010101" gives index 5, internal oscillator and clock output
                         // on.
                         cmb_ffs.SelectedIndex = Utility.Utility.BinToDec(Binary.Substring(3, 3));
-                        rdn_osc.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 0 ? true : false;
+                        rdn_osc.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 0;
                         // The oscillator has to be applied before register 0x03 is rendered
                         // further down. The blink index read there selects an entry from whichever
                         // list is bound here, so reversing that order would show a frequency taken
@@ -294,9 +291,9 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                         }
                         // Both radio buttons in the oscillator group are set explicitly from the
                         // same bit, so the group never keeps a stale checked state.
-                        rdn2.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1 ? true : false;
-                        rdn_coe.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 0 ? false : true;
-                        rdn_coe_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 1 ? false : true;
+                        rdn2.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1;
+                        rdn_coe.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 0;
+                        rdn_coe_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 1;
                     }
                 }
                 ResponseFormat response2 = responses.Where(x => x.Address == "0x02").FirstOrDefault();
@@ -307,12 +304,12 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                         // The bit positions mirror command_address2: bit 3 is power save, bit 6
                         // blink mode and bit 7 display enable.
                         string Binary = Utility.Utility.HextoBinary(response2.Value);
-                        rdn_pds.IsChecked = Convert.ToInt32(Binary.Substring(3, 1)) == 0 ? true : false;
-                        rdn_pds_disable.IsChecked = Convert.ToInt32(Binary.Substring(3, 1)) == 1 ? true : false;
-                        rdn_bms.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 0 ? true : false;
-                        rdn_bms_disable.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1 ? true : false;
-                        rdn_de.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 0 ? false : true;
-                        rdn_de_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 1 ? false : true;
+                        rdn_pds.IsChecked = Convert.ToInt32(Binary.Substring(3, 1)) == 0;
+                        rdn_pds_disable.IsChecked = Convert.ToInt32(Binary.Substring(3, 1)) == 1;
+                        rdn_bms.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 0;
+                        rdn_bms_disable.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1;
+                        rdn_de.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 0;
+                        rdn_de_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 1;
                         Application.Current.Dispatcher.Invoke(() => 
                         {
                             var win = (MainWindow)Window.GetWindow(this);
@@ -330,8 +327,8 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                         // The 2-bit index is only meaningful against the list chosen while
                         // rendering 0x01. It is an index into cmb_blink, not a frequency.
                         cmb_blink.SelectedIndex = Utility.Utility.BinToDec(Binary.Substring(5, 2));
-                        rdn_ims.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 0 ? true : false;
-                        rdn_ims_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 1 ? true : false;
+                        rdn_ims.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 0;
+                        rdn_ims_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) == 1;
                         Application.Current.Dispatcher.Invoke(() =>
                         {
                             var win = (MainWindow)Window.GetWindow(this);
@@ -343,7 +340,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                                 // Key is in Hz, so 1000 / Key is the blink period in milliseconds,
                                 // and half of it is passed on as the on or off time. For example,
                                 // Key "2" gives 500 ms, and 250 ms is passed.
-                                double freq = 1000 / double.Parse(selecteditem.Key.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                                double freq = 1000 / double.Parse(selecteditem.Key, System.Globalization.CultureInfo.InvariantCulture);
                                 win.BlinkingLED(freq / 2);
                             }
                             else
