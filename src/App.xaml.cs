@@ -25,8 +25,8 @@ namespace QUALEDOR
             string processName = Process.GetCurrentProcess().ProcessName;
             // Counts this process too, so more than one match means another copy with the same
             // process name is running.
-            var runningProcesses = Process.GetProcesses().Count(p => p.ProcessName == processName) > 1;
-            if (runningProcesses)
+            var isAlreadyRunning = Process.GetProcesses().Count(p => p.ProcessName == processName) > 1;
+            if (isAlreadyRunning)
             {
                 Environment.Exit(0); // QUALEDOR process is already running
             }

@@ -74,12 +74,12 @@ namespace QUALEDOR
                 fs = new FileStream(string.Format("{0}\\{1}", dirLog, filename),
                                 System.IO.FileMode.Append, System.IO.FileAccess.Write);
 
-                StreamWriter m_streamWriter = new StreamWriter(fs);
+                StreamWriter streamWriter = new StreamWriter(fs);
 
 
-                m_streamWriter.WriteLine(strMessage);
+                streamWriter.WriteLine(strMessage);
 
-                m_streamWriter.Close();
+                streamWriter.Close();
 
                 fs.Close();
                 return true; // means success

@@ -29,7 +29,7 @@ namespace QUALEDOR
         private List<Timer> timer = new List<Timer>();
         private Thread thr;
         private Thread thr1;
-        private Thread thr2;
+        private Thread lcdThread;
         private Timer Timer_comport = new Timer();
         private Timer Timer_reset = new Timer();
         private Timer Timer_blinking = new Timer();
@@ -258,22 +258,22 @@ namespace QUALEDOR
                             mainViewModel = (MainViewModel)DataContext;
                             mainViewModel.LoaderVisibility = Visibility.Visible;
                             bool parameterscheck = true;
-                            string paramererngmessage = "Please select ";
+                            string missingSelectionMessage = "Please select ";
 
                             if (string.IsNullOrEmpty(Evk.SelectedValue?.ToString()))
                             {
                                 parameterscheck = false;
-                                paramererngmessage += "Evk ,";
+                                missingSelectionMessage += "Evk ,";
                             }
                             if (string.IsNullOrEmpty(comport.SelectedItem?.ToString()))
                             {
                                 parameterscheck = false;
-                                paramererngmessage += "COM Port ,";
+                                missingSelectionMessage += "COM Port ,";
                             }
                             if (string.IsNullOrEmpty(board.SelectedItem?.ToString()))
                             {
                                 parameterscheck = false;
-                                paramererngmessage += "Board ,";
+                                missingSelectionMessage += "Board ,";
                             }
                             if (!parameterscheck)
                             {
@@ -281,8 +281,8 @@ namespace QUALEDOR
                                 // example above becomes "Please select COM Port ,Board". At least
                                 // one name was appended whenever this line runs, so the string is
                                 // always long enough.
-                                paramererngmessage = paramererngmessage.Substring(0, paramererngmessage.Length - 2);
-                                MessageBox.Show(paramererngmessage, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+                                missingSelectionMessage = missingSelectionMessage.Substring(0, missingSelectionMessage.Length - 2);
+                                MessageBox.Show(missingSelectionMessage, "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
                             else
                             {
@@ -578,13 +578,13 @@ namespace QUALEDOR
                     }
                 });
             }
-            catch (Exception messge)
+            catch (Exception exception)
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     mainViewModel.LoaderVisibility = Visibility.Collapsed;
                 });
-                MessageBox.Show(messge.Message);
+                MessageBox.Show(exception.Message);
 
             }
         }
@@ -678,9 +678,9 @@ namespace QUALEDOR
                 });
 
             }
-            catch (Exception messge)
+            catch (Exception exception)
             {
-                MessageBox.Show(messge.Message);
+                MessageBox.Show(exception.Message);
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     mainViewModel.LoaderVisibility = Visibility.Collapsed;
@@ -997,8 +997,8 @@ namespace QUALEDOR
             // runs after a newer call to update_lcd is skipped, so the most recent value stays.
             lcdValue = Value;
             stoprunningthread();
-            thr2 = new Thread(new ThreadStart(() => updatelcd(Value)));
-            thr2.Start();
+            lcdThread = new Thread(new ThreadStart(() => updatelcd(Value)));
+            lcdThread.Start();
 
         }
         /// <summary>
@@ -1153,12 +1153,12 @@ namespace QUALEDOR
                     thr = null;
                 }
             }
-            if (thr2 != null)
+            if (lcdThread != null)
             {
-                if (thr2.IsAlive)
+                if (lcdThread.IsAlive)
                 {
-                    thr2.Abort();
-                    thr2 = null;
+                    lcdThread.Abort();
+                    lcdThread = null;
                 }
             }
         }

@@ -122,45 +122,45 @@ namespace QUALEDOR.Utility
             {
                 if (Constant.EvkSelected.Contains("IMX8MMini"))
                 {
-                    string DataInputStream = _serialPort.ReadTo(Constant.CommandFooter);
-                    ExceptionHandler.WriteLog("SERIAL PORT: " + DataInputStream + " DateTime:" + DateTime.Now.ToString());
+                    string frame = _serialPort.ReadTo(Constant.CommandFooter);
+                    ExceptionHandler.WriteLog("SERIAL PORT: " + frame + " DateTime:" + DateTime.Now.ToString());
                     // On this path only frames containing the "*$*" marker are kept; anything else
                     // is dropped.
-                    if (DataInputStream.Contains("*$*"))
+                    if (frame.Contains("*$*"))
                     {
-                        if (DataInputStream.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
+                        if (frame.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
                         {
-                            interruptresponse = (DataInputStream);
+                            interruptresponse = frame;
                         }
-                        else if (DataInputStream.Contains(Constant.Command.Reset.ToString().ToLower()))
+                        else if (frame.Contains(Constant.Command.Reset.ToString().ToLower()))
                         {
-                            resetresponse = (DataInputStream);
+                            resetresponse = frame;
                         }
                         else
                         {
-                            response = (DataInputStream);
+                            response = frame;
                         }
                     }
                 }
                 else
                 {
-                    string DataInputStream = _serialPort.ReadTo(Constant.CommandFooter);
-                    ExceptionHandler.WriteLog("SERIAL PORT: " + DataInputStream + " DateTime:" + DateTime.Now.ToString());
+                    string frame = _serialPort.ReadTo(Constant.CommandFooter);
+                    ExceptionHandler.WriteLog("SERIAL PORT: " + frame + " DateTime:" + DateTime.Now.ToString());
                     // A frame containing "failure" marks the card as disconnected and clears
                     // pending replies instead of being stored.
-                    if (!DataInputStream.ToLower().Contains("failure"))
+                    if (!frame.ToLower().Contains("failure"))
                     {
-                        if (DataInputStream.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
+                        if (frame.Contains(Constant.Command.Interrupt_Led.ToString().ToLower()))
                         {
-                            interruptresponse = (DataInputStream);
+                            interruptresponse = frame;
                         }
-                        else if (DataInputStream.Contains(Constant.Command.Reset.ToString().ToLower()))
+                        else if (frame.Contains(Constant.Command.Reset.ToString().ToLower()))
                         {
-                            resetresponse = (DataInputStream);
+                            resetresponse = frame;
                         }
                         else
                         {
-                            response = (DataInputStream);
+                            response = frame;
                         }
                     }
                     else

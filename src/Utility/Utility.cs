@@ -62,8 +62,8 @@ where T : DependencyObject
             List<ResponseFormat> respformatlist = new List<ResponseFormat>();
             try
             {
-                string[] newArray = input.Split(' ');
-                foreach (string str in newArray)
+                string[] items = input.Split(' ');
+                foreach (string str in items)
                 {
                     ResponseFormat respFormat = new ResponseFormat()
                     {

@@ -20,7 +20,7 @@ namespace QUALEDOR.ViewModel
         private string _selectedEvkVersion;
         private string _selectedEvk;
         private string _lblConnect;
-        private string _rGBImagePath;
+        private string _rgbLEDPath;
         private string _whiteLEDPath;
         private Visibility _ellipseDisconnect;
         private Visibility _ellipseConnect;
@@ -34,7 +34,7 @@ namespace QUALEDOR.ViewModel
         private bool _stckLED12;
         private object _loadedControl;
         private object _loaderVisibility;
-        private string _version { get; set; }
+        private string _version;
 
         public string Version
         {
@@ -89,11 +89,11 @@ namespace QUALEDOR.ViewModel
         {
             get
             {
-                return _rGBImagePath;
+                return _rgbLEDPath;
             }
             set
             {
-                _rGBImagePath = value;
+                _rgbLEDPath = value;
                 RaisePropertyChanged("RGBLEDPath");
             }
         }

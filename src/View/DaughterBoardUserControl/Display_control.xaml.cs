@@ -291,7 +291,7 @@ namespace QUALEDOR.View.DaughterBoardUserControl
                         }
                         // Both radio buttons in the oscillator group are set explicitly from the
                         // same bit, so the group never keeps a stale checked state.
-                        rdn2.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1;
+                        rdn_osc_disable.IsChecked = Convert.ToInt32(Binary.Substring(6, 1)) == 1;
                         rdn_coe.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 0;
                         rdn_coe_disable.IsChecked = Convert.ToInt32(Binary.Substring(7, 1)) != 1;
                     }
